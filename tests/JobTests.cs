@@ -190,6 +190,9 @@ public class JobTests
 		Bridge.OnPlayerDisconnected();
 		Assert.Equal(0, prefs.PlayerConnected);
 		Assert.False(AppEventHandler.IsPlayerGameCenterAuthenticated());
+		Bridge.initGameCenterManager();
+		Bridge.OnGameCenterAuth(false);
+		Assert.False(AppEventHandler.IsPlayerGameCenterAuthenticated());
 	}
 
 	[Fact]
