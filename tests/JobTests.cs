@@ -8,7 +8,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test for each job of shared/JOBS.md, then the branches that they rest on.
+// One test for each job of the script, then the branches that they rest on.
 public class JobTests
 {
 	private readonly StringWriter log = new StringWriter();
